@@ -1,0 +1,10 @@
+using System;
+using NationalInstruments.PackageBuilder.Engine;
+
+namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG
+{
+    internal interface IAddonsTargetRootDirectory : ITargetRootDirectory
+    {
+        Version ProductVersion { get; }
+    }
+}

@@ -1,0 +1,10 @@
+using NationalInstruments.PackageBuilder.Engine.Models;
+using NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Model;
+
+namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Design
+{
+    internal interface IPublishExamplesToNXGPresenter
+    {
+        void ShowPublishExamplesToNXGDialog(ILauncherContentConfigurationOptionValue launcherContentConfigurationOptionValue, IDistribution distribution);
+    }
+}

@@ -45,6 +45,22 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Model
             return leaf.Resolve(addOnsDestinationOwners);
         }
 
+        /// <summary>
+        /// Resolves this leaf with the items it may reference: those whose destination is the leaf's path, else those
+        /// whose file name is the leaf's, for a project that moved since it was published.
+        /// </summary>
+        /// <param name="leaf">The ILauncherLeaf as this.</param>
+        /// <param name="distributionItems">The items to resolve the leaf with.</param>
+        /// <returns>An empty or resolved enumeration of IDistributionItem; more than one item is ambiguous.</returns>
+        public static IEnumerable<IDistributionItem> Resolve(this ILauncherLeaf leaf, IEnumerable<IDistributionItem> distributionItems)
+        {
+            Verifier.VerifyArgumentIsNotNull(leaf, nameof(leaf));
+            Verifier.VerifyArgumentIsNotNull(distributionItems, nameof(distributionItems));
+
+            var itemsMatchingByPath = distributionItems.Where(leaf.ItemMatchesByPath).ToList();
+            return itemsMatchingByPath.Any() ? itemsMatchingByPath : distributionItems.Where(leaf.ItemMatchesByName).ToList();
+        }
+
         private static bool ItemMatchesByPath(this ILauncherLeaf leaf, IDistributionItem distributionItem)
         {
             return distributionItem.DestinationRelativePath.PathEquals(leaf.DestinationRelativePath);

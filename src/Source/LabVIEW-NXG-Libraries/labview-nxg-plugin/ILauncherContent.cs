@@ -22,7 +22,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Model
 
         ICollection<ILauncherContent> Children { get; }
 
-        ILauncherContent Clone(bool recursive);
+        ILauncherContent Clone(bool deep);
 
         void AcceptVisitor(ILauncherContentVisitor visitor);
     }

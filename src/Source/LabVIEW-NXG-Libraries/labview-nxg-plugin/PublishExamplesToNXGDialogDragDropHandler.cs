@@ -59,5 +59,9 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Design
         }
 
         public ListItemViewModel GetDropTarget(DragEventArgsBase e) => e.TargetRecord as ListItemViewModel;
+
+        public IEnumerable<ListItemViewModel> GetDraggedItems(DragEventArgsBase e) => e.Records.OfType<ListItemViewModel>();
+
+        public IEnumerable<LauncherContentViewModel> GetDraggedItems(StartRecordDragEventArgs e) => e.Records.OfType<LauncherContentViewModel>();
     }
 }

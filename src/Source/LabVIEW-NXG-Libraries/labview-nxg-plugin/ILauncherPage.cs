@@ -1,0 +1,6 @@
+namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Model
+{
+    internal interface ILauncherPage : ILauncherContent
+    {
+    }
+}

@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autofac;
 using LabVIEWNXG.StandIn;
 using NationalInstruments.PackageBuilder.Engine;
+using NationalInstruments.PackageBuilder.Engine.Models;
 using NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Design;
+using NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Model;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -12,16 +15,23 @@ using Xunit;
 namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
 {
     /// <summary>
-    /// Does Package Builder's part for a test: registers what <see cref="NxgPluginModule"/> registers but the dialog window,
-    /// with COM's activation of the stand-in NXG, and initializes the <see cref="Plugin"/>. The registry is a fresh folder of
-    /// the test run, emptied for each host.
+    /// Does Package Builder's part for a test: registers what <see cref="NxgPluginModule"/> registers, with COM's activation
+    /// of the stand-in NXG, and initializes the <see cref="Plugin"/>. The dialog window and its presenter, which names the
+    /// window's factory, can't load without WPF: a presenter that records its calls takes their place. The registry is a
+    /// folder in the test run's output, emptied for each host.
     /// </summary>
     internal sealed class PluginHost : IDisposable
     {
         static PluginHost()
         {
-            RegistryFolder = CreateTemporaryFolder();
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", RegistryFolder);
+            var registryFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "registry");
+            if (Directory.Exists(registryFolder))
+            {
+                Directory.Delete(registryFolder, true);
+            }
+
+            Directory.CreateDirectory(registryFolder);
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registryFolder);
         }
 
         public PluginHost(Action<PluginHost> install = null)
@@ -36,6 +46,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
             builder.RegisterType<LabVIEWNXGApplication>().As<ILabVIEWNXGApplication>().SingleInstance();
             builder.RegisterType<NxgComInterop>().As<IComInterop>().SingleInstance();
             builder.RegisterType<LauncherContentProvider>().As<ILauncherContentProvider>().InstancePerDependency();
+            builder.RegisterInstance(Presenter).As<IPublishExamplesToNXGPresenter>();
             builder.RegisterInstance(Logger).As<ILogger>();
             builder.RegisterInstance(FileSystemAccessor).As<IFileSystemAccessor>();
             builder.RegisterInstance(Mapper).As<ITargetRootDirectoryMapper>();
@@ -46,8 +57,6 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
             Mapper.AddRootDirectories(Plugin.TargetRootDirectories);
         }
 
-        public static string RegistryFolder { get; }
-
         public string Folder { get; }
 
         public Logger Logger { get; } = new Logger();
@@ -57,6 +66,8 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
         public TargetRootDirectoryMapper Mapper { get; } = new TargetRootDirectoryMapper();
 
         public IContainer Container { get; }
+
+        public RecordingPresenter Presenter { get; } = new RecordingPresenter();
 
         public Plugin Plugin { get; }
 
@@ -88,6 +99,16 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
             Plugin.Dispose();
             Container.Dispose();
             Directory.Delete(Folder, true);
+        }
+
+        internal sealed class RecordingPresenter : IPublishExamplesToNXGPresenter
+        {
+            public List<(ILauncherContentConfigurationOptionValue Value, IDistribution Distribution)> Calls { get; } = new List<(ILauncherContentConfigurationOptionValue, IDistribution)>();
+
+            public void ShowPublishExamplesToNXGDialog(ILauncherContentConfigurationOptionValue launcherContentConfigurationOptionValue, IDistribution distribution)
+            {
+                Calls.Add((launcherContentConfigurationOptionValue, distribution));
+            }
         }
 
         private static string CreateTemporaryFolder()

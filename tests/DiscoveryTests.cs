@@ -12,7 +12,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
 {
     public class DiscoveryTests
     {
-        private const string ProjectXml =
+        internal const string ProjectXml =
             @"<Project>
                 <Item Path=""Sub/File.gvi"" />
                 <Item Path=""Type.gtype/Type.gtype"" />

@@ -311,7 +311,11 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Design
             private Func<bool> _canExecute;
             private Action _execute;
 
-            public event EventHandler CanExecuteChanged;
+            public event EventHandler CanExecuteChanged
+            {
+                add { CommandManager.RequerySuggested += value; }
+                remove { CommandManager.RequerySuggested -= value; }
+            }
 
             public Command(Func<bool> canExecute, Action execute)
             {

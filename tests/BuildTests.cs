@@ -77,6 +77,25 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
         }
 
         [Fact]
+        public void ContentDefinitionOfProjectsInSeveralFoldersGoesToTheirCommonFolderNamedForItsSubpage()
+        {
+            using (var host = new PluginHost(h => h.InstallNxg("5.0")))
+            {
+                var package = new Package("examples", "1.0.0");
+                AddProject(host, package, $"{Addons50}/Templates/A/A.lvproject");
+                AddProject(host, package, $"{Addons50}/Templates/B/B.lvproject");
+                Publish(host, package, ContentDefinitionPlacementStrategy.TemplatesSubpageIdentifier, $"{Addons50}/Templates/A/A.lvproject", $"{Addons50}/Templates/B/B.lvproject");
+                var stage = Path.Combine(host.Folder, "Stage");
+
+                host.Plugin.BuildPostCopy(new DistributionGroup(package), stage, CancellationToken.None);
+
+                var contentDefinition = host.Mapper.GetTargetStagePath(stage, $"{Addons50}/Templates/examples-tmpl.contentdef");
+                var leaves = XDocument.Load(contentDefinition).Root.Descendants("Leaf");
+                Assert.Equal(new[] { "A/A.lvproject", "B/B.lvproject" }, leaves.Select(leaf => (string)leaf.Attribute("FilePath")));
+            }
+        }
+
+        [Fact]
         public void ContentDefinitionsAreNotWrittenForMissingOrAmbiguousProjectsOrForNxgThatCantPublish()
         {
             using (var host = new PluginHost(h => h.InstallNxg("5.0")))
@@ -133,22 +152,25 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
         }
 
         /// <summary>
-        /// Sets the package's "Publish examples to LabVIEW NXG" option to publish a project in a category of the Examples subpage.
+        /// Sets the package's "Publish examples to LabVIEW NXG" option to publish projects in a category of the Examples subpage.
         /// </summary>
-        internal static ILauncherLeaf Publish(PluginHost host, Package package, string projectDestinationRelativePath)
+        internal static ILauncherLeaf Publish(PluginHost host, Package package, string projectDestinationRelativePath) =>
+            Publish(host, package, ContentDefinitionPlacementStrategy.ExamplesSubpageIdentifier, projectDestinationRelativePath).Single();
+
+        internal static ILauncherLeaf[] Publish(PluginHost host, Package package, Guid subpageIdentifier, params string[] projectDestinationRelativePaths)
         {
-            var leaf = new LauncherLeaf(Guid.NewGuid()) { UserCreated = true, DestinationRelativePath = projectDestinationRelativePath };
+            var leaves = projectDestinationRelativePaths.Select(path => new LauncherLeaf(Guid.NewGuid()) { UserCreated = true, DestinationRelativePath = path }).ToArray();
             var category = new LauncherCategory(Guid.NewGuid()) { UserCreated = true, DisplayName = "My Examples" };
-            var subpage = new LauncherSubpage(ContentDefinitionPlacementStrategy.ExamplesSubpageIdentifier);
+            var subpage = new LauncherSubpage(subpageIdentifier);
             var page = new LauncherPage(Guid.NewGuid());
-            category.Children.Add(leaf);
+            category.Children.AddRange(leaves);
             subpage.Children.Add(category);
             page.Children.Add(subpage);
 
             var option = host.Plugin.DistributionConfigurationOptions.Single();
             ((ILauncherContentConfigurationOptionValue)option.Value.Values[0]).Value.Children.Add(page);
             package.PluginConfigurationOptions.Add(option);
-            return leaf;
+            return leaves;
         }
     }
 }

@@ -52,7 +52,9 @@ namespace HostExample
                     mapper.AddRootDirectories(plugin.TargetRootDirectories);
                     Console.WriteLine($"{plugin.Name}: {string.Join(", ", plugin.TargetRootDirectories.Select(root => $"{root.LogicalName} at {root.PhysicalPath}"))}");
 
+                    plugin.PreDiscovery(CancellationToken.None);
                     plugin.DiscoverDependencies(projectPath, new SourceItemCreator(), CancellationToken.None, out var project);
+                    plugin.PostDiscovery(CancellationToken.None);
                     Print(project, string.Empty);
 
                     var root = plugin.TargetRootDirectories.FirstOrDefault();

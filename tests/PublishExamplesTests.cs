@@ -50,7 +50,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
         [Fact]
         public void LauncherOfTheAddonsNxgVersionIsFetchedFromNxg()
         {
-            using (var host = new PluginHost(h => File.WriteAllText(Path.Combine(h.InstallNxg("5.0"), NxgLauncher.LauncherFileName), LauncherXml)))
+            using (var host = HostWithNxgLauncher())
             {
                 var factory = host.Container.Resolve<LauncherContentProvider.Factory>();
 
@@ -77,7 +77,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
         [Fact]
         public void SavedContentIsMergedIntoNxgsLauncherAndPrunedToTheUsersBranches()
         {
-            using (var host = new PluginHost(h => File.WriteAllText(Path.Combine(h.InstallNxg("5.0"), NxgLauncher.LauncherFileName), LauncherXml)))
+            using (var host = HostWithNxgLauncher())
             {
                 var saved = new LauncherRoot();
                 var page = new LauncherPage(LearningPage);
@@ -107,5 +107,8 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
                 Assert.Equal(new[] { moved }, leaf.Resolve(package.DistributionItems));
             }
         }
+
+        private static PluginHost HostWithNxgLauncher() =>
+            new PluginHost(h => File.WriteAllText(Path.Combine(h.InstallNxg("5.0"), NxgLauncher.LauncherFileName), LauncherXml));
     }
 }

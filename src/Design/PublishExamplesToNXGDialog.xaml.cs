@@ -271,7 +271,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Design
             newCategoryDialog.ShowDialog();
             if (newCategoryDialog.DialogResult == true)
             {      
-                var parent = PublishExamplesToNXGDialogViewModel.SelectedLauncherContentViewModels[0]?.SupportsCategories == true?
+                var parent = PublishExamplesToNXGDialogViewModel.SelectedLauncherContentViewModels.FirstOrDefault()?.SupportsCategories == true?
                                 PublishExamplesToNXGDialogViewModel.SelectedLauncherContentViewModels[0]:null;
                 PublishExamplesToNXGDialogViewModel.AddCategory(parent,
                     new LauncherCategoryViewModel

@@ -37,6 +37,8 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
                     withoutMember.Add(new DistributionFileItem($"{Addons50}/Examples/{file.Name}", file));
                 }
 
+                // A member that a project file calls too is reached twice.
+                files.Single(file => file.Name == "File.gvi").AddDependentItem(files.Single(file => file.Name == "Member.gvi"));
                 var missingReport = missingChildRule.Execute(projectItem, CancellationToken.None);
                 Assert.Equal(MessageMetadata.LabVIEWNXGProjectMissingFiles, missingReport.Metadata);
                 Assert.Equal(new[] { host.Folder + "/Project/Type.gtype/Member.gvi", host.Folder + "/Outside/Shared.gvi" }, missingReport.Details.Items);

@@ -14,6 +14,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Tests
     {
         internal const string ProjectXml =
             @"<Project>
+                <Item Path=""Project.lvproject"" />
                 <Item Path=""Sub/File.gvi"" />
                 <Item Path=""Type.gtype/Type.gtype"" />
                 <Item Path=""Type.gtype/Member.gvi"" />

@@ -31,10 +31,15 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG
             var missingFiles = new List<ISourceItem>( );
             var sourcePathToDistributionItemMap = BuildSourceToDistributionItemMap( item.OwnerDistribution );
             var notVisitedSourceItems = new Queue<ISourceItem>( sourceItem.DependentItems );
+            var visitedSourceItems = new HashSet<ISourceItem>( );
 
             while ( notVisitedSourceItems.Any( ) )
             {
                 var dependentItem = notVisitedSourceItems.Dequeue( );
+                if ( !visitedSourceItems.Add( dependentItem ) )
+                {
+                    continue;
+                }
 
                 // Skip directories because a BFC container (e.g., Instruments of type class item) won't be found in this distribution. BFC
                 // may still add it without the user's prior knowledge, just like FileDer items.

@@ -150,7 +150,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG
         {
             var sourceItem = SourceItemCreator.GetOrCreateItemReference( path, isVirtual );
 
-            if ( !ParentHasSourceItemWithPath( parent, path ) )
+            if ( sourceItem != parent && !ParentHasSourceItemWithPath( parent, path ) )
             {
                 parent.AddDependentItem( sourceItem );
             }

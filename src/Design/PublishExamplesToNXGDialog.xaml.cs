@@ -187,7 +187,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Design
 
         private void OnLauncherTreeListNodeChanged(object sender, TreeListNodeChangedEventArgs e)
         {
-            if (e.ChangeType == NodeChangeType.Add)
+            if (e.ChangeType == NodeChangeType.Add && e.Node.ParentNode != null)
             {
                 e.Node.ParentNode.IsExpanded = true;
             }

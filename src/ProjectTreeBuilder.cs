@@ -7,7 +7,7 @@ using NationalInstruments.PackageBuilder.Engine.Models;
 namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG
 {
     /// <summary>
-    /// Builds a list of source items representing the project structure. In LabVIEW zones v3.0 and later, the Project.lvproject file updates
+    /// Builds a list of source items representing the project structure. In LabVIEW NXG 3.0 and later, the Project.lvproject file updates
     /// <c>&lt;Item&gt;</c> elements to include the path from the project to a project-relative link.
     /// Items outside the project folder are represented as <c>&lt;Link&gt;</c> elements and are no longer included as relative path <c>&lt;Item&gt;</c> elements.
     /// </summary>

@@ -72,17 +72,17 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG
 
                     using ( var versionKey = key.OpenSubKey( versionName ) )
                     {
-                        Guid classIdString;
+                        Guid classId;
                         using ( var integrationKey = versionKey.OpenSubKey( "NIProduct.Integration" ) )
                         {
-                            Guid.TryParse( (string)integrationKey?.GetValue( "LVNXGHeadlessApplication" ), out classIdString );
+                            Guid.TryParse( (string)integrationKey?.GetValue( "LVNXGHeadlessApplication" ), out classId );
                         }
                         
                         // These paths are written when LabVIEW finish installation, unlike the version subkey further up.
                         var installPath = (string)versionKey.GetValue( "Path" );
                         var niPath = (string)versionKey.GetValue( "NIPath" );
 
-                        var installationInfo = new LabVIEWNXGInstallationInfo( softwareVersion, classIdString, installPath, niPath );
+                        var installationInfo = new LabVIEWNXGInstallationInfo( softwareVersion, classId, installPath, niPath );
                         installations.Add( installationInfo );
                     }
                 }

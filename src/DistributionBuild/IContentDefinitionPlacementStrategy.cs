@@ -12,6 +12,6 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.DistributionBuil
     /// </summary>
     internal interface IContentDefinitionPlacementStrategy
     {
-        IEnumerable<(string ContainerTopLevelPageIdentifier, ILauncherSubpage Subpage)> Compute(IDistribution distribution);
+        IEnumerable<(string DestinationRelativePath, ILauncherSubpage Subpage)> Compute(IDistribution distribution);
     }
 }

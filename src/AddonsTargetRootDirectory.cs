@@ -42,7 +42,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG
                 NiLongPath.Combine(nxgInstallationInfo.NIPath, AddonsDirectoryName),
                 addonsPath,
                 addonsPath,
-                NiLongPath.Combine(LocalizedStrings.AddonsSuggestedPath, "%package-version%"),
+                NiLongPath.Combine(LocalizedStrings.AddonsSuggestedPath, Plugin.VersionFolderPlaceholder),
                 nxgInstallationInfo.ProductVersion);
         }
 

@@ -15,11 +15,8 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG
 
         public object ComCreateInstance(Guid classId, out uint hResult)
         {
-            const uint CLSCTX_LOCAL_SERVER = 0x00000004;
-            const uint CLSCTX_ACTIVATE_64_BIT_SERVER = 0x00080000;
-
             Guid iid = ComConstants.IID_IUnknown;
-            hResult = CoCreateInstance(ref classId, null, CLSCTX_LOCAL_SERVER | CLSCTX_ACTIVATE_64_BIT_SERVER, ref iid, out object comObject);
+            hResult = CoCreateInstance(ref classId, null, (uint)CLSCTX.ACTIVATE_LOCAL_64_BIT_SERVER, ref iid, out object comObject);
             return comObject;
         }
     }

@@ -55,7 +55,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG
             // Virtual source items are only created for project relative links.
             if ( sourceItem.IsVirtual )
             {
-                if ( sourceItem.ParentItems.Any( p => p.Name.EndsWith( ".lvproject", StringComparison.OrdinalIgnoreCase ) ) )
+                if ( sourceItem.ParentItems.Any( p => p.Name.EndsWith( Plugin.ProjectExtension, StringComparison.OrdinalIgnoreCase ) ) )
                 {
                     return true;
                 }

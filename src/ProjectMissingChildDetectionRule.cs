@@ -22,7 +22,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG
         public IAnalysisReport Execute( IDistributionItem item, CancellationToken token )
         {
             // The LVProject source item must be coming from a backing .lvproject file.
-            if ( !String.Equals( NiLongPath.GetExtension( item.Name ), ".lvproject", StringComparison.OrdinalIgnoreCase ) )
+            if ( !String.Equals( NiLongPath.GetExtension( item.Name ), Plugin.ProjectExtension, StringComparison.OrdinalIgnoreCase ) )
             {
                 return null;
             }

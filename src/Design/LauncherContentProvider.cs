@@ -1,11 +1,12 @@
 using System;
+using NationalInstruments.NIProduct.Integration.Interfaces;
 using NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Model;
 
 namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Design
 {
     internal class LauncherContentProvider : ILauncherContentProvider
     {
-        private readonly Lazy<NationalInstruments.NIProduct.Integration.Interfaces.ILVNXGApplication> _application;
+        private readonly Lazy<ILVNXGApplication> _application;
 
         public LauncherContentProvider(ILabVIEWNXGApplication application, Version productVersion)
         {
@@ -18,8 +19,8 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Design
         public ILauncherContent FetchNxgLauncherContent()
         {
             return LVNXGLauncherContentToILauncherContentConverter.Convert(
-                _application.Value.GetPlugin<NationalInstruments.NIProduct.Integration.Interfaces.ILVNXGLauncher>()
-                ?.GetLauncherContent(NationalInstruments.NIProduct.Integration.Interfaces.ILVNXGLauncherContentKinds.All)) ?? new LauncherRoot();
+                _application.Value.GetPlugin<ILVNXGLauncher>()
+                ?.GetLauncherContent(ILVNXGLauncherContentKinds.All)) ?? new LauncherRoot();
         }
 
         public delegate ILauncherContentProvider Factory(Version productVersion);

@@ -31,7 +31,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Design
     internal partial class PublishExamplesToNXGDialog : Window, IPublishExamplesToNXGDialog
     {
         private readonly IMessageBoxService _messageBoxService = null;
-        private readonly System.Version _productVersion = null;
+        private readonly Version _productVersion = null;
         private readonly ILogger _logger = null;
         private bool _bestFitColumnsInProgress = false;
         public ICommand NewCategory;
@@ -40,7 +40,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Design
 
         public PublishExamplesToNXGDialog(IEnumerable<IDistributionItem> availableProjectItems,
                                           ILauncherContentConfigurationOptionValue configurationOptionValue,
-                                          System.Version productVersion,
+                                          Version productVersion,
                                           LauncherContentProvider.Factory launcherContentProviderFactory,
                                           IMessageBoxService messageBoxService, ILogger logger)
         {
@@ -340,7 +340,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Design
                Version productVersion
         );
 
-        System.Nullable<bool> IPublishExamplesToNXGDialog.ShowDialog()
+        bool? IPublishExamplesToNXGDialog.ShowDialog()
         {
             return base.ShowDialog();
         }

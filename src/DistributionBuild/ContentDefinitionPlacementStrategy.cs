@@ -140,7 +140,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.DistributionBuil
             if (!name.PathEndsWith(nameSuffixDelimiter))
                 name += nameSuffixDelimiter;
 
-            name += ".contentdef";
+            name += NXGBuilder.ContentDefinitionFileExtension;
 
             return name;
         }

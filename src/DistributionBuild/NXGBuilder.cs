@@ -69,7 +69,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.DistributionBuil
                         if (distributionItem.IsUnderAddonsTargetRootDirectory(TargetRootDirectoryMapper))
                         {
                             var segments = new PathSegmentCollection(distributionItem.DestinationRelativePath);
-                            if (segments.Any(s => string.Equals(s.Name, "%package-version%", StringComparison.OrdinalIgnoreCase)))
+                            if (segments.Any(s => string.Equals(s.Name, Plugin.VersionFolderPlaceholder, StringComparison.OrdinalIgnoreCase)))
                             {
                                 distributionItem.DestinationRelativePathStagingOverride = ReplaceVersionInPath(segments, package);
                             }
@@ -85,7 +85,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.DistributionBuil
 
             foreach (var segment in segments)
             {
-                if (string.Equals(segment.Name, "%package-version%", StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(segment.Name, Plugin.VersionFolderPlaceholder, StringComparison.OrdinalIgnoreCase))
                 {
                     newPath = NiLongPath.Combine(newPath, package.Version);
                 }

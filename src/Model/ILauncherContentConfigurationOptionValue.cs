@@ -1,4 +1,3 @@
-using System.Security.Cryptography;
 using NationalInstruments.PackageBuilder.Engine.Models;
 
 namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Model

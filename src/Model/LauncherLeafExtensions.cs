@@ -18,7 +18,7 @@ namespace NationalInstruments.PackageBuilder.Plugins.LabVIEWNXG.Model
         public static bool ReferencesProject(this ILauncherLeaf leaf)
         {
             Verifier.VerifyArgumentIsNotNull(leaf, nameof(leaf));
-            return leaf.DestinationRelativePath.HasExtensionMatching(".lvproject");
+            return leaf.DestinationRelativePath.HasExtensionMatching(Plugin.ProjectExtension);
         }
 
         /// <summary>
